@@ -1,0 +1,7 @@
+namespace VdcCommon
+{
+    public interface IVdcExplorable
+    {
+        bool IsVisible { get; set; }
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace VdcCommon
+{
+    [AttributeUsage(AttributeTargets.Class)]
+    public class IsSerializedClassAttribute : Attribute
+    {
+        public IsSerializedClassAttribute(bool isSerialized)
+        {
+            IsSerialized = isSerialized;
+        }
+
+        public bool IsSerialized { get; private set; }
+    }
+}

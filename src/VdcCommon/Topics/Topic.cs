@@ -1,0 +1,6 @@
+namespace VdcCommon.Topics
+{
+    public class Topic : Comment
+    {
+    }
+}

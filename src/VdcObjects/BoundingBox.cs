@@ -1,0 +1,6 @@
+namespace VdcObjects
+{
+    public class BoundingBox
+    {
+    }
+}
