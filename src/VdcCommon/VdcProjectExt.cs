@@ -419,7 +419,7 @@ namespace VdcCommon
                 if (projectfs.GetAttributes("LinkedDocuments\\" + newName, "lastwritetime,size,attributes").HasSameAttributes(
                     oldProjectfs.GetAttributes(path, "lastwritetime,size,attributes")))
                 {
-                    if (relinkNeeded)
+                    if (relinkNeeded && iPass != 0)
                         obj.GetType().GetProperty("Value").SetValue(obj, newName);
                     return true;
                 }
@@ -434,7 +434,7 @@ namespace VdcCommon
                     if (projectfs.GetAttributes(("LinkedDocuments\\" + newName), "lastwritetime,size,attributes").HasSameAttributes(
                         oldProjectfs.GetAttributes(path, "lastwritetime,size,attributes")))
                     {
-                        if (relinkNeeded)
+                        if (relinkNeeded && iPass != 0)
                             obj.GetType().GetProperty("Value").SetValue(obj, newName);
                         return true;
                     }

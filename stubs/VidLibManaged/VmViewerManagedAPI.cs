@@ -33,10 +33,7 @@ namespace VidLibManaged
         /// </summary>
         public static void HandleCopyScreenshotToClipboard()
         {
-            using (Bitmap blank = new Bitmap(Math.Max(1, Scene.View.Width), Math.Max(1, Scene.View.Height)))
-            {
-                Clipboard.SetImage(blank);
-            }
+            Clipboard.SetImage(new Bitmap(Math.Max(1, Scene.View.Width), Math.Max(1, Scene.View.Height)));
         }
     }
 }
