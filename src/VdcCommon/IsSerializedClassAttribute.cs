@@ -7,9 +7,6 @@ namespace VdcCommon
     {
         public IsSerializedClassAttribute(bool isSerialized)
         {
-            IsSerialized = isSerialized;
         }
-
-        public bool IsSerialized { get; private set; }
     }
 }
