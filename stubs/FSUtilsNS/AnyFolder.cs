@@ -34,24 +34,12 @@ namespace FSUtilsNS
         /// </summary>
         public string ExtractAsTemporary(ref string tempPath, string path)
         {
-            try
-            {
-                if (String.IsNullOrEmpty(tempPath))
-                {
-                    tempPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
-                    Directory.CreateDirectory(tempPath);
-                }
-                string target = Path.Combine(tempPath, path.Replace('\\', '/').TrimStart('/'));
-                using (Stream from = fs.OpenRead(path))
-                {
-                    new DiskFolder("").WriteFile(target, from, DateTime.Now);
-                }
-                return target;
-            }
-            catch (Exception)
-            {
+            if (String.IsNullOrEmpty(tempPath))
+                tempPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            string relative = path.Replace('\\', '/').TrimStart('/');
+            if (!FSUtils.CopyFile(fs, new DiskFolder(tempPath), path, relative))
                 return "";
-            }
+            return Path.Combine(tempPath, relative);
         }
     }
 }
