@@ -52,7 +52,7 @@ namespace Tests
         }
 
         [Fact]
-        public void SynchronizeSendsEachNewMaterialOnce()
+        public void SynchronizeSendsEachMaterialOnceToEachViewer()
         {
             Host.Start();
             LibraryCollection lib = new LibraryCollection();
@@ -67,9 +67,10 @@ namespace Tests
             Assert.Equal(1f, sent.color.a);
             Assert.Equal("Grey", sent.name);
 
-            lib.Materials.ExternalIds3d.Add(99);
+            new VmRenderControl();
             lib.SynchronizeMaterialsWithVm();
-            Assert.Equal(2, Scene.Materials.Count);
+            Assert.Single(Scene.Materials);
+            Assert.Equal("Grey", Scene.Materials[grey.ExternalId3d].name);
         }
 
         private static VmAttribute UrlAttribute(VmAttributeSet set, VmAttributeType type, string value)

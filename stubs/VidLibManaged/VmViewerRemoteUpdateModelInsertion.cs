@@ -12,6 +12,7 @@ namespace VidLibManaged
         {
             int id = Scene.Materials.Count == 0 ? 1 : Scene.Materials.Keys.Max() + 1;
             Scene.Materials[id] = material;
+            VmViewerRemoteUpdateModel.InsertedIds.Add(id);
             return id;
         }
     }

@@ -107,6 +107,7 @@ namespace VdcCommon.Library
                     vmmat.defaultHeight = material.defaultHeight;
 
                     material.ExternalId3d = VmViewerRemoteUpdateModelInsertion.InsertVMMaterial(vmmat, -1);
+                    rev = true;
                 }
             }
 
