@@ -10,29 +10,29 @@ namespace VdcModuleVm
         {
             // The format list alternates description and pattern entries separated by '|', as in a
             // file dialog filter.
-            String[] sift3dsupported = ModelIOM.GetSupportedFileFormats().Split('|');
+            String[] supportedFormats = ModelIOM.GetSupportedFileFormats().Split('|');
 
-            for (int i = 0; i < sift3dsupported.Length; i += 2)
+            for (int i = 0; i < supportedFormats.Length; i += 2)
             {
                 // A trailing description with no pattern entry is skipped.
-                if (i + 1 >= sift3dsupported.Length)
+                if (i + 1 >= supportedFormats.Length)
                     continue;
 
-                ImportFactoryVm s =    new ImportFactoryVm();
-                s.Description = sift3dsupported[i];
+                ImportFactoryVm factory = new ImportFactoryVm();
+                factory.Description = supportedFormats[i];
                 // Patterns are separated by ';'; a leading "*." is stripped, so "*.ifc" is stored
                 // as "ifc", and other patterns are kept as given.
-                String[] xx = sift3dsupported[i + 1].Split(';');
-                foreach (var item in xx)
+                String[] patterns = supportedFormats[i + 1].Split(';');
+                foreach (var item in patterns)
                 {
-                    String exten = item;
-                    if (exten.Length >= 2 && exten.Substring(0, 2) == "*.")
+                    String extension = item;
+                    if (extension.Length >= 2 && extension.Substring(0, 2) == "*.")
                     {
-                        exten = exten.Substring(2);
+                        extension = extension.Substring(2);
                     }
-                    s.Extensions.Add(exten);
+                    factory.Extensions.Add(extension);
                 }
-                VdcProject.Instance.ImportFactories.Add(s);
+                VdcProject.Instance.ImportFactories.Add(factory);
             }
 
             // pre remove possibly loaded factories, not needed to slow down project startup time for inspectiontool.
