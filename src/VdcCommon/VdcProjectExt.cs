@@ -111,7 +111,7 @@ namespace VdcCommon
                 // Remove graphics
                 VdcProject.Instance.RemoveGroup(impNode);
             }
-            IntPtr importPtr2 = IntPtr.Zero;
+            IntPtr importPtr = IntPtr.Zero;
 
             pthis.GetSet(true);
             // Imports added from here on belong to this import; GetNewGroups starts at this index.
@@ -139,7 +139,7 @@ namespace VdcCommon
 
             if (renderControl != null)
                 renderControl.AllowRenderWindowUpdate = false;
-            bool importresult = ModelIOM.ImportFile(ref filenameToImport, null, ref parameters, ref error, ref importPtr2);
+            bool importresult = ModelIOM.ImportFile(ref filenameToImport, null, ref parameters, ref error, ref importPtr);
             if (renderControl != null)
             {
                 renderControl.AllowRenderWindowUpdate = true;
@@ -153,7 +153,7 @@ namespace VdcCommon
 
             impNode.Parameters = parameters;
             impNode.Filename = file;
-            impNode.obj = importPtr2;
+            impNode.obj = importPtr;
 
             if (VmMainViewModel.Instance != null)
                 VmMainViewModel.Instance.UpdateModelAttributes();
@@ -216,11 +216,11 @@ namespace VdcCommon
                 return;
             }
 
-            IntPtr import2 = IntPtr.Zero;
-            string import2url = "plugin://Novapoint";
+            IntPtr importPtr = IntPtr.Zero;
+            string importUrl = "plugin://Novapoint";
 
             // Loading a document
-            if (!modelbase.ImportFile(ref import2url, null, ref parameters, null, ref error, ref import2))
+            if (!modelbase.ImportFile(ref importUrl, null, ref parameters, null, ref error, ref importPtr))
             {
                 MessageBox.Show("Error: " + error, "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;
@@ -265,9 +265,9 @@ namespace VdcCommon
                     if (ilastslash >= 0)
                     {
                         string parentName = group.Name.Substring(0, ilastslash);
-                        IEnumerable<VdcVmGroup> en = import.Groups.Where(g => g.Name == parentName);
-                        if (en.Count() != 0)
-                            group.Parent = en.First();
+                        IEnumerable<VdcVmGroup> parents = import.Groups.Where(g => g.Name == parentName);
+                        if (parents.Count() != 0)
+                            group.Parent = parents.First();
                     }
 
                     VdcVmGroup oldGroup = oldGroups.Where(x => x.Name == group.Name).FirstOrDefault();
@@ -290,9 +290,9 @@ namespace VdcCommon
         {
             string error = "";
             bool cancel = false;
-            string f = model.Filename;
+            string filename = model.Filename;
             // Update parameters by dialog
-            if (!VmMainViewModel.Instance.GetModel().ImportConfigDialog(ref f, ref Parameters, ref error, ref cancel))
+            if (!VmMainViewModel.Instance.GetModel().ImportConfigDialog(ref filename, ref Parameters, ref error, ref cancel))
             {
                 // Cancel is ok, it doesn't set error text
                 if (cancel)
@@ -302,7 +302,7 @@ namespace VdcCommon
                 return null;
             }
 
-            model.Filename = f;
+            model.Filename = filename;
             return Parameters;
         }
 
@@ -355,8 +355,8 @@ namespace VdcCommon
             }
 
             // Check for valid uri
-            Uri uresult;
-            if (!Uri.TryCreate(path, UriKind.RelativeOrAbsolute, out uresult))
+            Uri uri;
+            if (!Uri.TryCreate(path, UriKind.RelativeOrAbsolute, out uri))
             {
                 errors += "URL '" + path + "' is not valid URL\r\n";
                 // Invalid or missing files are reported in errors but return true so the scan
@@ -365,11 +365,11 @@ namespace VdcCommon
             }
 
             // Currently only support local files
-            if (uresult.IsAbsoluteUri && !uresult.IsFile)
+            if (uri.IsAbsoluteUri && !uri.IsFile)
                 return true;
 
             // Search imports folder
-            if (relinkNeeded && !uresult.IsAbsoluteUri)
+            if (relinkNeeded && !uri.IsAbsoluteUri)
             {
                 // Relative paths are tried first against the old project's folder, then against
                 // the object's import folder; the later match wins.
@@ -380,7 +380,7 @@ namespace VdcCommon
                 }
             }
 
-            // Search import2 folder
+            // Search the folder the object was imported from
             if (vmobj != null)
             {
                 string newNameInImportedFromFolder = Path.Combine(vmobj.ImportedFromFolder(), path);
@@ -404,17 +404,17 @@ namespace VdcCommon
                 restoreLinks.Add(t);
             }
 
-            string[] slist = new string[0];
+            string[] linkedDocuments = new string[0];
             string newName = Path.GetFileName(path);
             if (projectfs != null)
             {
-                slist = projectfs.GetFileList("LinkedDocuments", "*", "");
+                linkedDocuments = projectfs.GetFileList("LinkedDocuments", "*", "");
             }
 
             // An existing linked document with the same time, size and attributes is reused;
             // otherwise "name_2.ext", "name_3.ext" and so on are tried until a match or a free
             // name is found.
-            if (projectfs != null && slist.Contains(newName))
+            if (projectfs != null && linkedDocuments.Contains(newName))
             {
                 if (projectfs.GetAttributes("LinkedDocuments\\" + newName, "lastwritetime,size,attributes").HasSameAttributes(
                     oldProjectfs.GetAttributes(path, "lastwritetime,size,attributes")))
@@ -428,7 +428,7 @@ namespace VdcCommon
                 {
                     newName = Path.GetFileNameWithoutExtension(path) + "_" + i.ToString() + Path.GetExtension(path);
 
-                    if (!slist.Contains(newName))
+                    if (!linkedDocuments.Contains(newName))
                         break;
 
                     if (projectfs.GetAttributes(("LinkedDocuments\\" + newName), "lastwritetime,size,attributes").HasSameAttributes(
@@ -444,10 +444,10 @@ namespace VdcCommon
             if (!relinkNeeded)
             {
                 // Check for filenames with same full path, but which are different files
-                string newName2 = Path.GetFileName(path);
-                if (newName2 != newName)
+                string fileName = Path.GetFileName(path);
+                if (fileName != newName)
                 {
-                    errors += "Two or more files with same filename ('" + newName2 + "') are currently referring to different file - exporting is not supported.\r\n";
+                    errors += "Two or more files with same filename ('" + fileName + "') are currently referring to different file - exporting is not supported.\r\n";
                     return true;
                 }
             }
