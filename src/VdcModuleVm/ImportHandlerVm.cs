@@ -30,7 +30,7 @@ namespace VdcModuleVm
             string errormsg = "";
             // True only when the file on disk still has exactly the write time recorded in the
             // import.
-            imp.FileTimeMatch = (File.GetLastWriteTime(imp.Filename).Ticks == imp.FileTimeStamp) ? true : false;
+            imp.FileTimeMatch = File.GetLastWriteTime(imp.Filename).Ticks == imp.FileTimeStamp;
             VdcObjects.BoundingBox bbox = new VdcObjects.BoundingBox();
             string parameters = imp.Parameters;
 

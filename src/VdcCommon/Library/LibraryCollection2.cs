@@ -57,10 +57,10 @@ namespace VdcCommon.Library
         private static void SetVmColor(ref VMFileLib_Color to, System.Drawing.Color from)
         {
             // Maps 0..255 channels to 0..1; e.g. 128 gives about 0.502.
-            to.r = (float)from.R / 255.0f;
-            to.g = (float)from.G / 255.0f;
-            to.b = (float)from.B / 255.0f;
-            to.a = (float)from.A / 255.0f;
+            to.r = from.R / 255.0f;
+            to.g = from.G / 255.0f;
+            to.b = from.B / 255.0f;
+            to.a = from.A / 255.0f;
         }
 
         public static void SynchronizeMaterialsWithVm(this LibraryCollection thislib)
@@ -88,7 +88,6 @@ namespace VdcCommon.Library
                     //Insert ElementDbase to Vismockup
                     VMFileLib_Material vmmat = new VMFileLib_Material();
                     vmmat.ambient = new VMFileLib_Color();
-                    VMFileLib_TexBoard bd = new VMFileLib_TexBoard();
 
                     SetVmColor(ref vmmat.ambient, material.Ambient);
                     SetVmColor(ref vmmat.color, material.Color);

@@ -1,7 +1,0 @@
-// Stand-in for the viewer's file library: a texture board.
-namespace VidLibManaged
-{
-    public struct VMFileLib_TexBoard
-    {
-    }
-}
