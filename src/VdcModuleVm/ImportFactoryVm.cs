@@ -108,9 +108,9 @@ namespace VdcModuleVm
         /// </summary>
         public override bool AskCompatibility(string Filename)
         {
-            string test1 = "", test2 = "";
+            string format = "", description = "";
 
-            if (ModelIOM.ProbeFileFormat(Filename, ref test1, ref test2))
+            if (ModelIOM.ProbeFileFormat(Filename, ref format, ref description))
                 return true;
 
             if (!File.Exists(Filename))
