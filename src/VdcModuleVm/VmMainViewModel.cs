@@ -14,7 +14,7 @@ using System.Linq.Expressions;
 namespace VdcModuleVm
 {
     /// <summary>
-    /// Contains the VM win
+    /// View model of the VM viewer window
     /// </summary>
     [IsSerializedClass(false)]
     public class VmMainViewModel : VdcBaseObject
@@ -175,7 +175,7 @@ namespace VdcModuleVm
             }
             VdcProject.Instance.Screenshot = img;
 
-            VdcProject.Instance.VmXmlConf = GenericsSerializer.SaveXml(null, (object)Instance.GetModel().camerapos);
+            VdcProject.Instance.VmXmlConf = GenericsSerializer.SaveXml(null, Instance.GetModel().camerapos);
         }
 
         void Instance_BeforeAskImport(object sender, EventArgs e)
@@ -275,10 +275,10 @@ namespace VdcModuleVm
         private void HandleViewpointOperationRequest(object sender, Comment.OnRequestViewpointOperationEventArgs e)
         {
             var vp = e.RequestingViewpoint;
-            Topic commenttogetobjectvisibilities = null;
+            Topic topic = null;
             bool setdirty = false;
             if (sender is Topic)
-                commenttogetobjectvisibilities = (Topic)sender;
+                topic = (Topic)sender;
 
             // Request flags are combined; they are handled in this order: camera, group
             // visibilities, saving states.
@@ -305,9 +305,9 @@ namespace VdcModuleVm
 
             // Only a saved state marks the topic as locally modified, and only when the sender is
             // a topic.
-            if (setdirty && commenttogetobjectvisibilities != null)
+            if (setdirty && topic != null)
             {
-                commenttogetobjectvisibilities.ModifiedLocal = DateTime.Now.ToLocalTime();
+                topic.ModifiedLocal = DateTime.Now.ToLocalTime();
             }
 
             // Cleared so the same request is not handled twice.
@@ -354,15 +354,15 @@ namespace VdcModuleVm
 
         private void FindOrAddVmOverlay()
         {
-            var spectrumsd = from x in VdcProject.Instance.Store where x is VmOverlay select x;
-            if (spectrumsd.Count() == 0)
+            var overlays = from x in VdcProject.Instance.Store where x is VmOverlay select x;
+            if (overlays.Count() == 0)
             {
-                VmOverlay so = new VmOverlay();
-                VdcProject.Instance.Store.Add(so);
-                _overlay = so;
+                VmOverlay overlay = new VmOverlay();
+                VdcProject.Instance.Store.Add(overlay);
+                _overlay = overlay;
                 return;
             }
-            _overlay = spectrumsd.First() as VmOverlay;
+            _overlay = overlays.First() as VmOverlay;
         }
 
         public void SetGroupVisibilities(Viewpoint vp) { SetGroupVisibilities(vp.ObjectVisibilities); }
@@ -405,19 +405,19 @@ namespace VdcModuleVm
             foreach (var item in Groups)
             {
                 bool visible = true;
-                bool hilighted = false;
+                bool highlighted = false;
                 string group = item.Name;
                 foreach (var v in lst)
                 {
                     if (v.VmAttributeName == "Group" && group == v.VmAttributeValue)
                     {
                         visible = v.Parameters.Visible;
-                        hilighted = v.Parameters.Highlight;
+                        highlighted = v.Parameters.Highlight;
                         break;
                     }
                 }
                 item.IsVisible = visible;
-                item.IsHighlighted = hilighted;
+                item.IsHighlighted = highlighted;
             }
         }
 
